@@ -173,8 +173,9 @@ namespace SetPrintFormat
                 int Width = 0;
                 foreach (Column Col in fdgReport.Cols)
                 {
-                    // Grid columns with blank captions are never offered in the list.
-                    if (Col.Caption.Trim().Length > 0 && !Flds.Contains(Col.Name))
+                    // Grid columns with blank captions, or already in the selected list, are never
+                    // offered in the list.
+                    if (Col.Caption.Trim().Length > 0 && !Array.Exists(dtSelectedList.Select(), Row => Col.Name.Equals(Row["Datafield"])))
                     {
                         DataRow NewRow = dtList.NewRow();
                         NewRow["Caption"] = Col.Caption;
@@ -343,6 +344,7 @@ namespace SetPrintFormat
                 Xmlw.Indentation = 2;
                 Xmlw.WriteStartDocument();
                 Xmlw.WriteStartElement("Reports");
+                Xmlw.WriteRaw(rptReport.ReportDefinition);
                 Xmlw.Close();
             }
         }
@@ -472,12 +474,15 @@ namespace SetPrintFormat
                 }
 
 
-                // Existing page header fields are cleared because the column captions are rebuilt
-                // below from the selected list.
-                Section sHdr1 = ReportFormat.Sections[SectionTypeEnum.PageHeader];
-                foreach (Field fld1 in sHdr1.Fields)
+                // Existing page header, detail and page footer fields are cleared because the
+                // column captions, fields, lines and totals are rebuilt below from the selected list.
+                foreach (SectionTypeEnum SectionType in new[] { SectionTypeEnum.PageHeader, SectionTypeEnum.Detail, SectionTypeEnum.PageFooter })
                 {
-                    sHdr1.Fields.Remove(fld1);
+                    Section sHdr1 = ReportFormat.Sections[SectionType];
+                    foreach (Field fld1 in sHdr1.Fields)
+                    {
+                        sHdr1.Fields.Remove(fld1);
+                    }
                 }
             }
 
