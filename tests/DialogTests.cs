@@ -138,6 +138,21 @@ namespace Tests
         }
     
         [Fact]
+        public void PreviewShowsTheRecordsOnAsManyPagesAsTheyNeed()
+        {
+            using (frmSetPrintFormat Dialog = Open())
+            {
+                int Pages = 0;
+                Assert.Equal("Print Preview", Answer(Dialog, "btnPreview", Window =>
+                {
+                    Pages = Window.Controls.OfType<PictureBox>().Count();
+                    Window.Close();
+                }));
+                Assert.Equal(2, Pages);
+            }
+        }
+
+        [Fact]
         public void SaveAddsANewLayoutAndUpdatesASavedOne()
         {
             File.Delete("Formats.xml");
