@@ -225,12 +225,10 @@ namespace SetPrintFormat
 
         void AddToList(DataTable dtList,DataTable dtSelectedList)
         {
-            if (dtList.Rows.Count > 0)
+            if (dtList.DefaultView.Count > 0)
             {
-                // The grid's current row is used as an index into the table. This assumes the
-                // displayed order matches the table's row order.
-                dtSelectedList.Rows.Add(dtList.Rows[dgList.Row].ItemArray);
-                dtList.Rows.Remove(dtList.Rows[dgList.Row]);
+                dtSelectedList.Rows.Add(dtList.DefaultView[dgList.Row].Row.ItemArray);
+                dtList.Rows.Remove(dtList.DefaultView[dgList.Row].Row);
                 dgList.Update();
                 dgSelectedList.Update();
             }
@@ -238,10 +236,10 @@ namespace SetPrintFormat
 
         void RemoveFromList(DataTable dtList,DataTable dtSelectedList)
         {
-            if (dtSelectedList.Rows.Count > 0)
+            if (dtSelectedList.DefaultView.Count > 0)
             {
-                dtList.Rows.Add(dtSelectedList.Rows[dgSelectedList.Row].ItemArray);
-                dtSelectedList.Rows.Remove(dtSelectedList.Rows[dgSelectedList.Row]);
+                dtList.Rows.Add(dtSelectedList.DefaultView[dgSelectedList.Row].Row.ItemArray);
+                dtSelectedList.Rows.Remove(dtSelectedList.DefaultView[dgSelectedList.Row].Row);
                 dgList.Update();
                 dgSelectedList.Update();
             }

@@ -15,6 +15,11 @@ namespace C1.Win.C1TrueDBGrid
         readonly DataGridView Grid = new DataGridView { Dock = DockStyle.Fill, MultiSelect = false, AllowUserToDeleteRows = false };
         readonly TextBox FilterBox = new TextBox { Dock = DockStyle.Top, Visible = false };
 
+        /// <summary>
+        /// Raised when the text in the filter bar changes.
+        /// </summary>
+        public event EventHandler FilterChange;
+
         public C1TrueDBGrid()
         {
             Controls.Add(Grid);
@@ -22,6 +27,7 @@ namespace C1.Win.C1TrueDBGrid
             Splits = new[] { new Split(Grid) };
             Columns = Splits[0].DisplayColumns;
             Grid.DoubleClick += (sender, e) => OnDoubleClick(e);
+            FilterBox.TextChanged += (sender, e) => FilterChange?.Invoke(this, e);
         }
 
         public Split[] Splits { get; }
@@ -30,6 +36,7 @@ namespace C1.Win.C1TrueDBGrid
         public PrintInfo PrintInfo { get; } = new PrintInfo();
         public string PropBag { get; set; }
         public object DataSource => Grid.DataSource;
+        public string FilterText => FilterBox.Text;
 
         /// <summary>
         /// False: the grid leaves filtering to the FilterChange handler.

@@ -138,6 +138,29 @@ namespace Tests
         }
     
         [Fact]
+        public void FilterNarrowsTheListAndArrowMovesTheRowShown()
+        {
+            using (frmSetPrintFormat Dialog = Open())
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Click(Dialog, "btnRemoveFromList");
+                }
+                BrironexTrueDbGridNew dgList = Grid(Dialog, "dgList");
+                TextBox FilterBar = dgList.Controls.OfType<TextBox>().Single();
+                FilterBar.Text = "o'[b]*";
+                Assert.Equal(0, ((DataTable)dgList.DataSource).DefaultView.Count);
+                FilterBar.Text = "NAME";
+                Assert.Equal(new object[] { "Item Name" }, ((DataTable)dgList.DataSource).DefaultView.Cast<DataRowView>().Select(Row => Row["Caption"]));
+
+                Click(Dialog, "btnAddToList");
+                FilterBar.Text = "";
+                Assert.Equal(new object[] { "Rate", "Item Code", "Quantity" }, Column(Dialog, "dgList", "Caption"));
+                Assert.Equal(new object[] { "Amount", "Item Name" }, Column(Dialog, "dgSelectedList", "Caption"));
+            }
+        }
+
+        [Fact]
         public void PreviewShowsTheRecordsOnAsManyPagesAsTheyNeed()
         {
             using (frmSetPrintFormat Dialog = Open())
