@@ -136,7 +136,7 @@ namespace Tests
                 Assert.Equal(new object[] { "Item Name", "Quantity", "Item Code", "Amount" }, Column(Dialog, "dgSelectedList", "Caption"));
             }
         }
-    
+
         [Fact]
         public void FilterNarrowsTheListAndArrowMovesTheRowShown()
         {
