@@ -149,7 +149,7 @@ namespace Tests
                 BrironexTrueDbGridNew dgList = Grid(Dialog, "dgList");
                 TextBox FilterBar = dgList.Controls.OfType<TextBox>().Single();
                 FilterBar.Text = "o'[b]*";
-                Assert.Equal(0, ((DataTable)dgList.DataSource).DefaultView.Count);
+                Assert.Empty(((DataTable)dgList.DataSource).DefaultView);
                 FilterBar.Text = "NAME";
                 Assert.Equal(new object[] { "Item Name" }, ((DataTable)dgList.DataSource).DefaultView.Cast<DataRowView>().Select(Row => Row["Caption"]));
 
