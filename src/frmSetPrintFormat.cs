@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using SystemClass;
 using System.Data;
+using System.Linq;
 using System.Xml;
 using System.Text;
 using C1.C1Report;
@@ -128,12 +129,13 @@ namespace SetPrintFormat
                 ReportFormat.Load(ReportDoc, ReportName);
 
                 FieldCollection Flds = ReportFormat.Sections[SectionTypeEnum.Detail].Fields;
+                Field[] DetailFields = Flds.Cast<Field>().ToArray();
 
-                foreach (Field Fld in Flds)
+                foreach (Field Fld in DetailFields)
                 {
                     // A detail field whose text names a grid column is mapped back to that column.
-                    // Other fields take their caption from the header field at the same index, and
-                    // they are kept only if such a header field exists.
+                    // Other fields but the divider lines take their caption from the page header
+                    // field at the same index, and they are kept only if such a header field exists.
                     if (BrironexConvert.ToString(Fld.Text) != "" && fdgReport.Cols.Contains(BrironexConvert.ToString(Fld.Text)))
                     {
                         Column Col = fdgReport.Cols[BrironexConvert.ToString(Fld.Text)];
@@ -150,14 +152,14 @@ namespace SetPrintFormat
                         
                         Flds.Remove(Fld);
                     }
-                    else
+                    else if (BrironexConvert.ToString(Fld.Text) != "")
                     {
                         DataRow NewRow = dtList.NewRow();
-                        FieldCollection Flds1 = ReportFormat.Sections[SectionTypeEnum.Header].Fields;
+                        FieldCollection Flds1 = ReportFormat.Sections[SectionTypeEnum.PageHeader].Fields;
 
-                        if (Flds1.Count > Fld.Index)
+                        if (Flds1.Count > Array.IndexOf(DetailFields, Fld))
                         {
-                            NewRow["Caption"] = Flds1[Fld.Index].Text;
+                            NewRow["Caption"] = Flds1[Array.IndexOf(DetailFields, Fld)].Text;
                             NewRow["Datafield"] = Fld.Text;
                             // A saved layout keeps no data type, so the type is read back from the
                             // alignment. A right-aligned field counts as numeric and gets a footer
@@ -477,7 +479,7 @@ namespace SetPrintFormat
                 foreach (SectionTypeEnum SectionType in new[] { SectionTypeEnum.PageHeader, SectionTypeEnum.Detail, SectionTypeEnum.PageFooter })
                 {
                     Section sHdr1 = ReportFormat.Sections[SectionType];
-                    foreach (Field fld1 in sHdr1.Fields)
+                    foreach (Field fld1 in sHdr1.Fields.Cast<Field>().ToArray())
                     {
                         sHdr1.Fields.Remove(fld1);
                     }
@@ -538,8 +540,9 @@ namespace SetPrintFormat
                 Fld.Font.Size = 9;
                 SetAlignMentOfField(FldDataType, ref Fld);
 
-                // Every column type other than System.String gets a Sum total in the page footer.
-                if (FldDataType != "System.String")
+                // Every numeric column gets a Sum total in the page footer.
+                TypeCode FldTypeCode = Type.GetTypeCode(Type.GetType(FldDataType));
+                if (FldTypeCode >= TypeCode.SByte && FldTypeCode <= TypeCode.Decimal)
                 {
                     Fld = sFooter.Fields.Add("Fld" + FldDataField, "Sum(" + FldDataField + ")", Col, 0, Width, 300);
                     Fld.Calculated = true;

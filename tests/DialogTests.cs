@@ -188,6 +188,7 @@ namespace Tests
             frmSetPrintFormat Dialog = Open(Format, 1);
             Grid(Dialog, "dgSelectedList").Row = 0;
             Click(Dialog, "btnRemoveFromList");
+            Assert.Equal("Print Preview", Answer(Dialog, "btnPreview", Window => Window.Close()));
             Save(Dialog);
             Row = Store().Single();
             Assert.Equal("1", Row["FormatID"].InnerText);
@@ -209,6 +210,13 @@ namespace Tests
                 Assert.Equal(new object[] { "Item Name", "Item Code", "Quantity", "Amount" }, Column(Dialog, "dgSelectedList", "Caption"));
                 Assert.Equal(new object[] { 25, 25, 20, 12 }, Column(Dialog, "dgSelectedList", "Width"));
                 Assert.Equal(new object[] { "Rate" }, Column(Dialog, "dgList", "Caption"));
+            }
+
+            // A saved field that names no grid column keeps its place and its page header caption.
+            using (Dialog = Open(Format.Replace("Text=\"ItemCode\"", "Text=\"Remarks\""), 1))
+            {
+                Assert.Equal(new object[] { "Item Name", "Item Code", "Quantity", "Amount" }, Column(Dialog, "dgSelectedList", "Caption"));
+                Assert.Equal(new object[] { "ItemName", "Remarks", "Qty", "Amount" }, Column(Dialog, "dgSelectedList", "Datafield"));
             }
         }
 
@@ -251,14 +259,18 @@ namespace Tests
 
             DataTable dtStock = new DataTable("Stock");
             dtStock.Columns.Add("ItemCode");
+            dtStock.Columns.Add("Dated", typeof(DateTime));
             DataTable dtPrintOption = new DataTable();
             dtPrintOption.Columns.Add("FieldName");
             dtPrintOption.Columns.Add("Print", typeof(bool));
             dtPrintOption.Rows.Add("ItemCode", true);
+            dtPrintOption.Rows.Add("Dated", true);
             C1FlexGrid fdgReport = new C1FlexGrid { DataSource = dtStock };
             Dialog = new frmSetPrintFormat("", "WIN Stock Report", "Stock Report", fdgReport, new DataSet(), "\"Checked by\"", dtPrintOption, 0);
             Dialog.Show();
-            Field Footer = Report(Save(Dialog)).Sections[SectionTypeEnum.Footer].Fields.Cast<Field>().Single();
+            C1Report Custom = Report(Save(Dialog));
+            Assert.Empty(Custom.Sections[SectionTypeEnum.PageFooter].Fields);
+            Field Footer = Custom.Sections[SectionTypeEnum.Footer].Fields.Cast<Field>().Single();
             Assert.Equal("\"Checked by\"", Footer.Text);
             Assert.Equal(10800, Footer.Width);
         }
