@@ -305,9 +305,7 @@ namespace SetPrintFormat
         {
             try
             {
-                wsTrekkerWinServices.wsExportImpFormat objWsExportImpFormat = new wsTrekkerWinServices.wsExportImpFormat();
                 C1Report rptReport = SetReportFormat();
-                Format = rptReport.ReportDefinition;
                 // The definition is wrapped in a Reports element before it is sent to the store.
                 Format = "<Reports> " + rptReport.ReportDefinition + " </Reports>";
 
