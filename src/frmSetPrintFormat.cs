@@ -247,7 +247,7 @@ namespace SetPrintFormat
             }
         }
 
-        void MouseUpDown(int Move)
+        void MoveUpDown(int Move)
         {
             if (dtSelectedList.Rows.Count > 0 && ((dgSelectedList.Row + Move) > -1) && ((dgSelectedList.Row + Move) < dtSelectedList.Rows.Count))
             {
@@ -276,12 +276,12 @@ namespace SetPrintFormat
 
         private void btnMoveUp_Click(object sender, EventArgs e)
         {
-            MouseUpDown(-1);
+            MoveUpDown(-1);
         }
 
         private void btnMovDown_Click(object sender, EventArgs e)
         {
-            MouseUpDown(1);
+            MoveUpDown(1);
         }
 
         private void btnPreview_Click(object sender, EventArgs e)
@@ -530,13 +530,13 @@ namespace SetPrintFormat
                 // below are built from this value.
                 Width = Convert.ToInt32(Drow["Width"]) * CharFactor;
                 Fld = sHeader.Fields.Add("Lbl" + FldName, FldName, Col, 0, Width, 300);
-                SetAlignMentOfField(FldDataType, ref Fld);
+                SetAlignmentOfField(FldDataType, ref Fld);
                 Fld.Font.Bold = true;
 
                 Fld = sBody.Fields.Add("Fld" + FldDataField, FldDataField, Col, 0, Width, 300);
                 Fld.Calculated = true;
                 Fld.Font.Size = 9;
-                SetAlignMentOfField(FldDataType, ref Fld);
+                SetAlignmentOfField(FldDataType, ref Fld);
 
                 // Every numeric column gets a Sum total in the page footer.
                 TypeCode FldTypeCode = Type.GetTypeCode(Type.GetType(FldDataType));
@@ -545,7 +545,7 @@ namespace SetPrintFormat
                     Fld = sFooter.Fields.Add("Fld" + FldDataField, "Sum(" + FldDataField + ")", Col, 0, Width, 300);
                     Fld.Calculated = true;
                     Fld.Font.Size = 9;
-                    SetAlignMentOfField(FldDataType, ref Fld);
+                    SetAlignmentOfField(FldDataType, ref Fld);
                 }
 
                 // Columns are separated by a 20-unit gap. For example, a first column at 20 with
@@ -587,7 +587,7 @@ namespace SetPrintFormat
         /// Only String, Decimal, Int64 and Int32 change the alignment. Other types keep the field's
         /// default.
         /// </summary>
-        void SetAlignMentOfField(string dataType, ref Field fld)
+        void SetAlignmentOfField(string dataType, ref Field fld)
         {
             switch (dataType)
             {
