@@ -155,11 +155,11 @@ namespace SetPrintFormat
                     else if (BrironexConvert.ToString(Fld.Text) != "")
                     {
                         DataRow NewRow = dtList.NewRow();
-                        FieldCollection Flds1 = ReportFormat.Sections[SectionTypeEnum.PageHeader].Fields;
+                        FieldCollection HeaderFlds = ReportFormat.Sections[SectionTypeEnum.PageHeader].Fields;
 
-                        if (Flds1.Count > Array.IndexOf(DetailFields, Fld))
+                        if (HeaderFlds.Count > Array.IndexOf(DetailFields, Fld))
                         {
-                            NewRow["Caption"] = Flds1[Array.IndexOf(DetailFields, Fld)].Text;
+                            NewRow["Caption"] = HeaderFlds[Array.IndexOf(DetailFields, Fld)].Text;
                             NewRow["Datafield"] = Fld.Text;
                             // A saved layout keeps no data type, so the type is read back from the
                             // alignment. A right-aligned field counts as numeric and gets a footer
@@ -256,10 +256,10 @@ namespace SetPrintFormat
                 // The values are copied into a fresh row, which is inserted at the target index
                 // after the original is removed. The selection then follows the moved row. The
                 // bounds check above keeps the target inside the table for moves of -1 and +1.
-                DataRow dr1 = dtSelectedList.NewRow();
-                dr1.ItemArray = dr.ItemArray;
+                DataRow drCopy = dtSelectedList.NewRow();
+                drCopy.ItemArray = dr.ItemArray;
                 dtSelectedList.Rows.Remove(dr);
-                dtSelectedList.Rows.InsertAt(dr1, CurrentRow + Move);
+                dtSelectedList.Rows.InsertAt(drCopy, CurrentRow + Move);
                 dgSelectedList.Row = CurrentRow + Move;
             }
         }
@@ -476,10 +476,10 @@ namespace SetPrintFormat
                 // column captions, fields, lines and totals are rebuilt below from the selected list.
                 foreach (SectionTypeEnum SectionType in new[] { SectionTypeEnum.PageHeader, SectionTypeEnum.Detail, SectionTypeEnum.PageFooter })
                 {
-                    Section sHdr1 = ReportFormat.Sections[SectionType];
-                    foreach (Field fld1 in sHdr1.Fields.Cast<Field>().ToArray())
+                    Section sRebuilt = ReportFormat.Sections[SectionType];
+                    foreach (Field OldFld in sRebuilt.Fields.Cast<Field>().ToArray())
                     {
-                        sHdr1.Fields.Remove(fld1);
+                        sRebuilt.Fields.Remove(OldFld);
                     }
                 }
             }
