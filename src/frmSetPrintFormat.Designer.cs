@@ -103,12 +103,12 @@ namespace SetPrintFormat
             // 
             // chkRowDivider
             // 
-            this.chkRowDivider = new BrironexControls.BrironexCheckBox(0, 424, 100, 37, "chkRowDevider", "Divide Rows", 0, true);
+            this.chkRowDivider = new BrironexControls.BrironexCheckBox(0, 424, 100, 37, "chkRowDivider", "Divide Rows", 0, true);
             this.Controls.Add(this.chkRowDivider);
             // 
             // chkColumnDivider
             // 
-            this.chkColumnDivider = new BrironexControls.BrironexCheckBox(100, 424, 100, 37, "chkColumnDevider", "Divide Columns", 0, true);
+            this.chkColumnDivider = new BrironexControls.BrironexCheckBox(100, 424, 100, 37, "chkColumnDivider", "Divide Columns", 0, true);
             this.Controls.Add(this.chkColumnDivider);
             // 
             // btnPreview

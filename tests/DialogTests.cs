@@ -245,7 +245,7 @@ namespace Tests
         public void LayoutPlacesColumnsTotalsAndFooter()
         {
             frmSetPrintFormat Dialog = Open();
-            ((CheckBox)Dialog.Controls["chkColumnDevider"]).Checked = false;
+            ((CheckBox)Dialog.Controls["chkColumnDivider"]).Checked = false;
             C1Report Plain = Report(Save(Dialog));
             Dialog = Open();
             C1Report Divided = Report(Save(Dialog));
